@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Value type, so copies never share changes to one swipe.
+/// </summary>
+public struct SwipeAction {
+    public SwipeDirection direction;
+
+    public Vector2 rawDirection;
+
+    public Vector2 startPosition;
+
+    public Vector2 endPosition;
+
+    public float startTime;
+
+    public float endTime;
+
+    public float duration;
+
+    public bool longPress;
+
+    public float distance;
+
+    public float longestDistance;
+
+
+    /// <summary>
+    /// Duration prints with two decimals; rawDirection is shown as Delta.
+    /// </summary>
+    public override string ToString() {
+        return string.Format("[SwipeAction: {0}, From {1}, To {2}, Delta {3}, Time {4:0.00}s]", new object[] {
+            direction,
+            startPosition,
+            endPosition,
+            rawDirection,
+            duration
+        });
+    }
+}
