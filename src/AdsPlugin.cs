@@ -135,7 +135,7 @@ public class AdsPlugin : MonoBehaviour
         .AddTestDevice("0BA6664FFB6C36B2C6E4FBBD4A40A206")
         .AddKeyword("game")
         .AddMediationExtras(extras)
-        .AddExtra("npa", MediationSettings.userConsent ? "1" : "0")
+        .AddExtra("npa", MediationSettings.userConsent ? "0" : "1")
         .Build();
     }
     #region Banner

@@ -75,7 +75,7 @@ public class UIController : MonoBehaviour
     public string version = "v1.0";
     public GameObject CameraShop;
     /// <summary>
-    /// Restores the mute state before any music starts. It creates an iAPManager only when none
+    /// Restores the mute state before any music starts. It creates an IAPPlugin only when none
     /// exists in the scene, then preloads a rewarded ad for Revive.
     /// </summary>
     private void Awake()
@@ -104,14 +104,14 @@ public class UIController : MonoBehaviour
             PlayerPrefs.Save();
         }
 
-        if (FindObjectOfType<iAPManager>() == null)
+        if (FindObjectOfType<IAPPlugin>() == null)
         {
             GameObject temp = new GameObject("IAP Manager");
-            temp.AddComponent<iAPManager>();
+            temp.AddComponent<IAPPlugin>();
         }
         else
         {
-            Debug.Log("iAPManager Found.");
+            Debug.Log("IAPPlugin Found.");
         }
         // Music is started after the volume is applied, so a muted player never hears it.
         EazySoundManager.PlayMusic(GamePlayBGSound, 0.5f, true, true, 0.1f, 1f);
@@ -293,6 +293,7 @@ public class UIController : MonoBehaviour
 
     public void takeScreenshot()
     {
+        StartCoroutine(RecordFrame());
     }
 
    

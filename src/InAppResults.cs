@@ -1,0 +1,5 @@
+public static class InAppResults
+{
+    public delegate void purchaseResult();
+    public static purchaseResult OnUnlockAllCarsSuccess;
+}
