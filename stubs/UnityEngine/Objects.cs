@@ -82,6 +82,7 @@ namespace UnityEngine
 
         Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy) return default;
