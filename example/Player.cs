@@ -10,8 +10,14 @@ using UnityEngine.UI.Extensions;
 /// </summary>
 public static class Player
 {
-    public static GameObject Find(string name) =>
-        Host.Live().FirstOrDefault(g => g.activeInHierarchy && g.name == name) ?? Host.Live().FirstOrDefault(g => g.activeInHierarchy && g.name.StartsWith(name));
+    /// <summary>The first live object named so, else the first whose name starts so; with T, one holding a T.</summary>
+    public static GameObject Find<T>(string name)
+    {
+        var live = Host.Live().Where(g => g.activeInHierarchy && g.GetComponent<T>() != null).ToList();
+        return live.FirstOrDefault(g => g.name == name) ?? live.FirstOrDefault(g => g.name.StartsWith(name));
+    }
+
+    public static GameObject Find(string name) => Find<Transform>(name);
 
     public static void Run(string line)
     {
@@ -23,7 +29,7 @@ public static class Player
             case "click": Click(arg); break;
             case "tap": Tap(arg); break;
             case "swipe": Swipe(arg); break;
-            case "link": Find(arg).GetComponent<TextPic>().onHrefClick.Invoke(words[2]); break;
+            case "link": Find<TextPic>(arg).GetComponent<TextPic>().onHrefClick.Invoke(words[2]); break;
             case "wait": Host.Advance(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
             case "editor": Editor(arg, words[2]); break;
             case "look": Console.Write(Look()); break;
@@ -34,7 +40,7 @@ public static class Player
 
     public static void Click(string name)
     {
-        Button button = Find(name)?.GetComponent<Button>();
+        Button button = Find<Button>(name)?.GetComponent<Button>();
         if (!button || !button.interactable) { Console.WriteLine("no button to press: " + name); return; }
         button.onClick.Invoke();
         Host.Frame1();
@@ -42,7 +48,7 @@ public static class Player
 
     static bool Press(string name)
     {
-        GameObject target = Find(name);
+        GameObject target = Find<Collider>(name);
         if (!target) { Console.WriteLine("nothing named " + name); return false; }
         Host.SetPointer(Camera.main.WorldToScreenPoint(target.transform.position), true);
         Host.Frame1();

@@ -257,7 +257,7 @@ public static class Scenes
         train.tag = "Train";
         train.gameObject.AddComponent<Rigidbody>();
         train.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 3, 12);
-        train.gameObject.AddComponent<ClipStandIn>().velocity = new Vector3(20, 0, 0);
+        train.gameObject.AddComponent<ClipStandIn>().velocity = new Vector3(15, 0, 0);
         train.TrainComingSound = new AudioClip { name = "train coming" };
         Host.MakePrefab(train.gameObject);
         ObjectSpawn trains = Add<ObjectSpawn>("Train_Spawner");

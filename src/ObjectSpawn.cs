@@ -7,6 +7,7 @@ using UnityEngine;
 public class ObjectSpawn : MonoBehaviour
 {
     public GameObject[] objects;
+    public float spawnDelay = 0.5f;
     public bool waiting;
     public CarMovement spawnedVehicle;
 
@@ -27,9 +28,11 @@ public class ObjectSpawn : MonoBehaviour
                 OnObjectDestroyed();
             }
         }
+        // The delay lets the object that cleared waiting be gone before the next one comes.
         if (gameManager.instance.gameStarted && tutorialModule.instance.tutorialCompleted && !waiting)
         {
-            spawn();
+            waiting = true;
+            Invoke("spawn", spawnDelay);
         }
     }
 

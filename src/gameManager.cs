@@ -16,7 +16,7 @@ public class gameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// true starts a run; false is the crash path and ends it.
+    /// true starts a run; false is the crash path and ends it once, however many cars crashed.
     /// </summary>
     public void startGame(bool value)
     {
@@ -29,7 +29,7 @@ public class gameManager : MonoBehaviour
                 OnGameStarted();
             }
         }
-        else
+        else if (!gameOver)
         {
             gameStarted = false;
             gameOver = true;

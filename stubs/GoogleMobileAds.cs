@@ -108,7 +108,7 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd : Ad
     {
-        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+        public static RewardBasedVideoAd Instance { get; internal set; } = new RewardBasedVideoAd();
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
         public string AdUnitId;

@@ -42,14 +42,15 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
-        /// <summary>Ends every object, clears the clock and reads the saved prefs in dataPath.</summary>
+        /// <summary>A fresh launch: ends every object, clears the clock and the ad SDK, reads the saved prefs in dataPath.</summary>
         public static void Reset(string dataPath)
         {
             foreach (GameObject g in objects.ToList()) DestroyNow(g);
-            routines.Clear(); invokes.Clear(); doomed.Clear(); later.Clear(); Log.Clear(); OpenedUrls.Clear();
+            routines.Clear(); invokes.Clear(); doomed.Clear(); Log.Clear(); OpenedUrls.Clear();
             time = realtime = 0; Frame = 0; Time.timeScale = 1; QuitRequested = false; pendingScene = null;
             held = pressed = released = false;
             RenderSettings.skybox = null;
+            GoogleMobileAds.Api.RewardBasedVideoAd.Instance = new GoogleMobileAds.Api.RewardBasedVideoAd();
             DataPath = dataPath;
             PlayerPrefs.Load();
         }
