@@ -39,12 +39,10 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public int Width, Height;
-        public AdSize(int width, int height) { Width = width; Height = height; }
-        public static readonly AdSize SmartBanner = new AdSize(0, 50), MediumRectangle = new AdSize(300, 250);
+        public static readonly AdSize SmartBanner = new AdSize(), MediumRectangle = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Top, Bottom, Center }
 
     public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
 
@@ -79,11 +77,8 @@ namespace GoogleMobileAds.Api
 
     public class BannerView : Ad
     {
-        public string AdUnitId;
-        public AdSize Size;
-        public AdPosition Position;
         public bool Visible, Destroyed;
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { AdUnitId = adUnitId; Size = adSize; Position = position; }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
         public void LoadAd(AdRequest request) { Load(request); Visible = true; }
         public void Show() => Visible = true;
         public void Hide() => Visible = false;

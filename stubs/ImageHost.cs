@@ -62,5 +62,4 @@ public class ImageHost
         }
     }
 
-    public void Stop() => listener.Stop();
 }

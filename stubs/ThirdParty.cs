@@ -1,5 +1,5 @@
 // Stand-ins for third-party code the game imports: EasyButtons (editor buttons), Hellmade.Sound
-// (EazySoundManager, no audio device), GameAnalyticsSDK (analytics service: records and logs events),
+// (EazySoundManager, no audio device), GameAnalyticsSDK (analytics service: logs each event),
 // SimpleJSON (parsing handed on to System.Text.Json) and Facebook.Unity (nothing of it is called).
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ namespace Hellmade.Sound
     public class Audio
     {
         public AudioClip Clip;
-        public bool Loop, Persist, IsMusic;
+        public bool IsMusic;
         public bool Activated { get; private set; } = true;
         public bool IsPlaying => Activated;
         public void Stop() => Activated = false;
@@ -36,9 +36,9 @@ namespace Hellmade.Sound
             return nextId;
         }
 
-        public static int PlaySound(AudioClip clip, float volume = 1, bool loop = false) => Play(new Audio { Clip = clip, Loop = loop });
+        public static int PlaySound(AudioClip clip, float volume = 1, bool loop = false) => Play(new Audio { Clip = clip });
         public static int PlayMusic(AudioClip clip, float volume, bool loop, bool persist, float fadeInSeconds, float fadeOutSeconds) =>
-            Play(new Audio { Clip = clip, Loop = loop, Persist = persist, IsMusic = true });
+            Play(new Audio { Clip = clip, IsMusic = true });
         public static Audio GetAudio(int audioID) => audios.TryGetValue(audioID, out Audio a) ? a : null;
         public static void StopAllSounds()
         {
@@ -55,10 +55,8 @@ namespace GameAnalyticsSDK
 {
     public static class GameAnalytics
     {
-        public static readonly List<string> Events = new List<string>();
         public static void NewDesignEvent(string eventName, float eventValue)
         {
-            Events.Add(eventName);
             Debug.Log("GameAnalytics design event: " + eventName + " " + eventValue);
         }
     }

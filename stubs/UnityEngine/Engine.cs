@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float deltaTime;
         public static float fixedDeltaTime => Host.Step;
         public static float time => Host.time;
-        public static float realtimeSinceStartup => Host.realtime;
     }
 
     public static class Debug
@@ -120,7 +119,7 @@ namespace UnityEngine
         public void Render() { }
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture : Object
     {
@@ -144,8 +143,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
     public static class ScreenCapture

@@ -171,7 +171,7 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(o, "");
                 else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
-                else if (t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                else if (t.IsClass && t.IsDefined(typeof(SerializableAttribute)) && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object inner = Activator.CreateInstance(t);
                     Defaults(inner);

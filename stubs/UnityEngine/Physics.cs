@@ -6,10 +6,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse, VelocityChange }
 
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8 }
+    public enum RigidbodyConstraints { None = 0, FreezePositionY = 4 }
 
     public class Rigidbody : Component
     {
@@ -29,8 +29,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             float dt = Time.fixedDeltaTime;
-            velocity += mode == ForceMode.Force ? force * (dt / mass) : mode == ForceMode.Acceleration ? force * dt
-                : mode == ForceMode.Impulse ? force * (1 / mass) : force;
+            velocity += mode == ForceMode.Force ? force * (dt / mass) : mode == ForceMode.Impulse ? force * (1 / mass) : force;
         }
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(Quaternion.Rotate(transform.eulerAngles, force), mode);
@@ -80,12 +79,11 @@ namespace UnityEngine
         public Transform transform => collider.transform;
     }
 
-    public struct JointSpring { public float spring, damper, targetPosition; }
+    public struct JointSpring { public float targetPosition; }
 
     public class HingeJoint : Component
     {
         public JointSpring spring;
-        public bool useSpring;
     }
 
     public static class Physics
