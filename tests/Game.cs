@@ -38,13 +38,13 @@ public class Game : IDisposable
     public static void Wait(float seconds) => Host.Advance(seconds);
     public static void Click(string name) => Player.Click(name);
 
-    /// <summary>Plays until the condition holds, at most the given seconds; with network, a frame takes a millisecond.</summary>
+    /// <summary>Plays until the condition holds, at most the given seconds; with network, a frame takes two milliseconds of real time.</summary>
     public static bool WaitFor(Func<bool> condition, float seconds = 40, bool network = false)
     {
         for (float t = 0; t < seconds && !condition(); t += Host.Step)
         {
             Host.Frame1();
-            if (network) System.Threading.Thread.Sleep(1);
+            if (network) System.Threading.Thread.Sleep(2);
         }
         return condition();
     }

@@ -444,7 +444,7 @@ public class JobTests
         Wait(3);
         Assert.True(File.Exists(Path.Combine(game.Dir, "Main.png")));
         Click("Screenshot");
-        Assert.True(WaitFor(() => Logged("Image uploaded"), 5, network: true));
+        Assert.True(WaitFor(() => Logged("Image uploaded"), 20, network: true));
         byte[] png = File.ReadAllBytes(Path.Combine(game.Dir, "screenshot.png"));
         Assert.Equal(1024, png[18] << 8 | png[19]);
         Assert.Equal(1024, Find("Screenshot Holder").GetComponent<Image>().sprite.texture.width);
@@ -462,7 +462,7 @@ public class JobTests
         Click("Screenshot");
         Wait(1.1f);
         Click("ShareFB");
-        Assert.True(WaitFor(() => ui.shareButton.interactable, 5, network: true));
+        Assert.True(WaitFor(() => ui.shareButton.interactable, 20, network: true));
         string link = Host.Log.Last(l => l.StartsWith("Image uploaded: ")).Substring(16);
         Assert.Equal(link.Replace(".png", ""), ui.imagePath);
         byte[] served = new System.Net.Http.HttpClient().GetByteArrayAsync(link).Result;

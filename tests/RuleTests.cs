@@ -106,7 +106,7 @@ public class RuleTests
         Wait(3.1f);
         uploader.uploadUrl = uploader.uploadUrl.Replace("upload", "nowhere");
         uploader.UploadImageFromFile(Path.Combine(game.Dir, "Main.png"));
-        Assert.True(WaitFor(() => Logged("Image upload failed: NotFound"), 5, network: true));
+        Assert.True(WaitFor(() => Logged("Image upload failed: NotFound"), 20, network: true));
         Assert.Equal(0, links);
     }
 

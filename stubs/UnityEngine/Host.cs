@@ -62,6 +62,8 @@ namespace UnityEngine
             try { scenes[name](); }
             finally { building = false; }
             foreach (GameObject g in objects.ToList()) RefreshOwn(g);
+            // Start runs before the first frame, so no input reaches a scene that has not started.
+            StartPending();
         }
 
         /// <summary>Takes an object built for the scene out of it, as an asset that only Instantiate uses.</summary>
