@@ -30,11 +30,21 @@ public static class Player
             case "tap": Tap(arg); break;
             case "swipe": Swipe(arg); break;
             case "link": Find<TextPic>(arg).GetComponent<TextPic>().onHrefClick.Invoke(words[2]); break;
-            case "wait": Host.Advance(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "wait": Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
             case "editor": Editor(arg, words[2]); break;
             case "look": Console.Write(Look()); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("commands: click NAME, tap NAME, swipe NAME, link NAME HREF, wait SECONDS, editor NAME METHOD, look, quit"); break;
+        }
+    }
+
+    /// <summary>Simulated time, with a millisecond of real time a frame so that network answers can arrive.</summary>
+    public static void Wait(float seconds)
+    {
+        for (float t = 0; t < seconds - Host.Step / 2 && !Host.QuitRequested; t += Host.Step)
+        {
+            Host.Frame1();
+            System.Threading.Thread.Sleep(1);
         }
     }
 
