@@ -9,10 +9,8 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        public static string AppId;
-        public static bool PauseOnBackground;
-        public static void Initialize(string appId) { AppId = appId; Debug.Log("MobileAds initialized: " + appId); }
-        public static void SetiOSAppPauseOnBackground(bool pause) => PauseOnBackground = pause;
+        public static void Initialize(string appId) => Debug.Log("MobileAds initialized: " + appId);
+        public static void SetiOSAppPauseOnBackground(bool pause) { }
     }
 
     public class MediationExtras

@@ -29,7 +29,7 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         public static string DataPath = ".";
         public static bool QuitRequested;
-        public static int Frame;
+        internal static int Frame;
 
         class Routine
         {
@@ -224,7 +224,7 @@ namespace UnityEngine
             var r = new Routine { owner = owner };
             r.stack.Push(routine);
             if (MoveOn(r)) routines.Add(r);
-            return new Coroutine { routine = routine };
+            return new Coroutine();
         }
 
         static void Resume(bool endOfFrame)

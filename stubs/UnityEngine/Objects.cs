@@ -172,7 +172,7 @@ namespace UnityEngine
         }
     }
 
-    public class Coroutine { internal IEnumerator routine; }
+    public class Coroutine { }
     public class YieldInstruction { }
     public class WaitForEndOfFrame : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction

@@ -14,11 +14,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1, drag;
+        public float drag;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
 
-        // Velocity is not serialized, so a clone starts at rest.
+        // Every body has unit mass, so an impulse is a velocity change. Velocity is not serialized, so a clone starts at rest.
         internal override Object Copy()
         {
             var copy = (Rigidbody)base.Copy();
@@ -29,7 +29,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             float dt = Time.fixedDeltaTime;
-            velocity += mode == ForceMode.Force ? force * (dt / mass) : mode == ForceMode.Impulse ? force * (1 / mass) : force;
+            velocity += mode == ForceMode.Force ? force * dt : force;
         }
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(Quaternion.Rotate(transform.eulerAngles, force), mode);
@@ -38,12 +38,12 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true, isTrigger;
-        public Vector3 center, size = Vector3.one;
+        public Vector3 size = Vector3.one;
 
         internal void Bounds(out Vector3 min, out Vector3 max)
         {
             Vector3 e = transform.eulerAngles, h = Vector3.Scale(transform.lossyScale, size) * 0.5f;
-            Vector3 c = transform.position + Quaternion.Rotate(e, Vector3.Scale(transform.lossyScale, center));
+            Vector3 c = transform.position;
             Vector3 ax = Abs(Quaternion.Rotate(e, new Vector3(h.x, 0, 0))), ay = Abs(Quaternion.Rotate(e, new Vector3(0, h.y, 0))), az = Abs(Quaternion.Rotate(e, new Vector3(0, 0, h.z)));
             Vector3 ext = ax + ay + az;
             min = c - ext; max = c + ext;
