@@ -209,6 +209,7 @@ public class CarMovement : MonoBehaviour
 			{ }
 
 			initiateTimer = false;
+			StopCoroutine("initiateDelayTimer");
 			Timer = maxTimer;
 			fillbar.fillAmount = 1f;
 			timerText.text = "...";
@@ -227,8 +228,7 @@ public class CarMovement : MonoBehaviour
 			if (!cashPrefabGenerated)
 			{
 				cashPrefabGenerated = true;
-				Instantiate(cashPrefab, transform.position + new Vector3(0, 5, 0), transform.rotation);
-				cashPrefab.GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Impulse);
+				Instantiate(cashPrefab, transform.position + new Vector3(0, 5, 0), transform.rotation).GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Impulse);
 			}
             Hellmade.Sound.EazySoundManager.PlaySound(SwipeSound,1);
         }
@@ -278,7 +278,7 @@ public class CarMovement : MonoBehaviour
             catch (System.Exception)
             {
             }
-            StartCoroutine(initiateDelayTimer());
+            StartCoroutine("initiateDelayTimer");
 		}
 
 
@@ -310,14 +310,14 @@ public class CarMovement : MonoBehaviour
                 if (!cashPrefabGenerated)
                 {
                     cashPrefabGenerated = true;
-                    Instantiate(cashPrefab, transform.position + new Vector3(0, 5, 0), transform.rotation);
-                    cashPrefab.GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Impulse);
+                    Instantiate(cashPrefab, transform.position + new Vector3(0, 5, 0), transform.rotation).GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Impulse);
                 }
             }
             catch (System.Exception)
             { }
 
             initiateTimer = false;
+            StopCoroutine("initiateDelayTimer");
             Timer = maxTimer;
             fillbar.fillAmount = 1f;
             timerText.text = "...";
@@ -347,6 +347,7 @@ public class CarMovement : MonoBehaviour
 		}
 		if (val)
 		{
+			StopCoroutine("initiateDelayTimer");
 			halt = (stop = false);
 			timerText.text = "...";
 			linearSpeed = initLinearSpeed;
@@ -354,8 +355,7 @@ public class CarMovement : MonoBehaviour
 			if (!cashPrefabGenerated)
 			{
 				cashPrefabGenerated = true;
-				Instantiate(cashPrefab, transform.position + new Vector3(0, 5, 0), transform.rotation);
-				cashPrefab.GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Force);
+				Instantiate(cashPrefab, transform.position + new Vector3(0, 5, 0), transform.rotation).GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Force);
 			}
 		}
 		else
@@ -371,7 +371,7 @@ public class CarMovement : MonoBehaviour
 
 	IEnumerator initiateDelayTimer()
 	{
-		// initiateTimer is checked only before the wait. A tap during the wait does not cancel the
+		// initiateTimer is checked only before the wait. A release during the wait stops the
 		// coroutine.
 		if (!initiateTimer)
 		{
@@ -463,13 +463,13 @@ public class CarMovement : MonoBehaviour
 	public void DestroySelf()
 	{
         objectSpwaner.waiting = false;
+        Hellmade.Sound.EazySoundManager.GetAudio(CarEngineSoundId)?.Stop();
         Destroy(this.gameObject);
 	}
 
 	public void DropCash()
 	{
-           Instantiate(cashPrefabNearMiss, transform.position + new Vector3(0, 5, 0), transform.rotation);
-            cashPrefab.GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Force);
+           Instantiate(cashPrefabNearMiss, transform.position + new Vector3(0, 5, 0), transform.rotation).GetComponent<Rigidbody>().AddForce(Vector3.up * 10, ForceMode.Force);
     }
 
 	

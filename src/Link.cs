@@ -11,13 +11,13 @@ public class HrefManager : MonoBehaviour
 
     public System.Collections.Generic.List<HyperLinkDetails> hyperLinkDetails = new System.Collections.Generic.List<HyperLinkDetails>();
 
-    void Start()
+    void OnEnable()
     {
         gameObject.GetComponent<UnityEngine.UI.Extensions.TextPic>().onHrefClick.AddListener(OnHrefClick);
     }
 
     /// <summary>
-    /// The listener added in Start is removed on disable and not re-added on re-enable.
+    /// The listener added in OnEnable is removed on disable.
     /// </summary>
     void OnDisable()
     {

@@ -45,7 +45,7 @@ public class skyTransitionController : MonoBehaviour {
         ProgressTracker.instance.OnLevelChanged += changeMood;
 	}
 
-    void Ondisable()
+    void OnDestroy()
     {
         ProgressTracker.instance.OnLevelChanged -= changeMood;
     }

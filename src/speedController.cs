@@ -8,7 +8,7 @@ public class speedController : MonoBehaviour {
         playerController.instance.OnSpeedChanged += IncrementSpeed;
 	}
 
-    void OnDisable()
+    void OnDestroy()
     {
         playerController.instance.OnSpeedChanged -= IncrementSpeed;
     }

@@ -68,6 +68,14 @@ public class tutorialModule : MonoBehaviour
         CarMovement.OnDestroyCar += RegenrateCar;
         CarMovement.OnSwipeCar += SwipeComplete;
     }
+
+    void OnDestroy()
+    {
+        CarMovement.OnTutorialStopCar -= TapOnCar;
+        CarMovement.OnTapCar -= TapOnCarComplete;
+        CarMovement.OnDestroyCar -= RegenrateCar;
+        CarMovement.OnSwipeCar -= SwipeComplete;
+    }
     void ShowMessageStopCar()
     {
         if (messageAnimator)

@@ -110,7 +110,8 @@ public class vehicleSelection : MonoBehaviour
     {
         for (int i = 0; i < vehicles.Count; i++)
         {
-            GameObject pivot = Instantiate(new GameObject(), transform);
+            GameObject pivot = new GameObject();
+            pivot.transform.SetParent(transform, false);
             pivot.name = vehicles[i].name;
             vehicles[i].vehicleObject.parent = pivot.transform;
             vehicles[i].vehicleObject = pivot.transform;
@@ -173,8 +174,12 @@ public class vehicleSelection : MonoBehaviour
         {
             for (int i = 0; i < vehicles.Count; i++)
             {
-                // Editor button. Any child whose name contains a wheel name moves under a new
-                // holder. Reparenting shifts later children down, so some can be skipped.
+                // Editor button. Any child whose name contains a wheel name moves under the
+                // vehicle's holder. Reparenting shifts later children down, so the same index is
+                // checked again.
+                GameObject wheels = new GameObject();
+                wheels.transform.SetParent(wheelsParent, false);
+                wheels.name = vehicles[i].name + " Wheels";
                 for (int j = 0; j < vehicles[i].vehicleObject.childCount; j++)
                 {
                     for (int k = 0; k < wheelNames.Count; k++)
@@ -183,10 +188,10 @@ public class vehicleSelection : MonoBehaviour
 
                         if (temp.name.Contains(wheelNames[k]))
                         {
-                            GameObject wheels = Instantiate(new GameObject(), wheelsParent);
-                            wheels.name = vehicles[i].name + " Wheels";
                             vehicles[i].wheels.Add(vehicles[i].vehicleObject.GetChild(j).gameObject);
                             vehicles[i].vehicleObject.GetChild(j).SetParent(wheels.transform);
+                            j--;
+                            break;
                         }
                     }
                 }
@@ -239,8 +244,8 @@ public class vehicleSelection : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks the first unpurchased car and stores its index. It returns false once the stored index
-    /// reaches the last slot before an unpurchased car is found.
+    /// Picks the first unpurchased car and stores its index. It returns false when every car is
+    /// purchased.
     /// </summary>
     public bool DailyRewardCarOpen()
     {
@@ -257,7 +262,7 @@ public class vehicleSelection : MonoBehaviour
                 randomVehicleIndex = i;
                 break;
             }
-            if ((randomVehicleIndex >= vehicles.Count - 1))
+            if ((i >= vehicles.Count - 1))
             {
                 return false;
             }
@@ -421,6 +426,8 @@ public class vehicleSelection : MonoBehaviour
     /// </summary>
     void findBestDeal()
     {
+        totalCash = cashManager.instance.totalCash;
+        bestBuyButton.onClick.RemoveAllListeners();
         for (int i = vehicles.Count - 1; i > 0; i--)
         {
             if (!vehicles[i].purchased && vehicles[i].purchaseType == vehicle.type.paid)
@@ -473,6 +480,7 @@ public class vehicleSelection : MonoBehaviour
                     priceNeeded = vehicles[i].price - totalCash;
                     infoText.text = "Need " + priceNeeded.ToString() + " Coins More To Unlock A New Car.";
                     priceNeededText.text = "-" + priceNeeded.ToString();
+                    bestBuyButton.interactable = false;
                 }
 
             }

@@ -91,9 +91,14 @@ public class JobTests
         Assert.False(car.halt);
         Assert.Equal("...", car.timerText.text);
         Assert.True(car.rb.velocity.magnitude >= 45);
+        Assert.True(Find("Cash(Clone)").GetComponent<Rigidbody>().velocity.y > 0);
         Player.Tap("Car");
         Player.Tap("Car");
         Assert.Equal(1, Count("Cash(Clone)"));
+        Wait(0.5f);
+        Player.Tap("Car");
+        Wait(4.6f);
+        Assert.Equal(1, car.fillbar.fillAmount);
     }
 
     [Fact]
@@ -173,6 +178,7 @@ public class JobTests
 
         using var again = new Game(tutorialDone: false, dir: game.Dir);
         Assert.True(Get<tutorialModule>().tutorialCompleted);
+        Assert.Single(CarMovement.OnDestroyCar.GetInvocationList());
     }
 
     [Fact]
@@ -281,17 +287,22 @@ public class JobTests
     [Fact]
     public void TheBestDealIsOfferedAtGameOverAndBought()
     {
-        using var game = new Game(prefs: () => PlayerPrefs.SetInt("cash", 400));
-        Click("Shop");
-        Click("Next");
-        Click("Buy");
-        Click("ShopBack");
+        using var game = new Game(prefs: () => PlayerPrefs.SetInt("cash", 600));
         Click("Play");
         Assert.True(WaitFor(() => Get<gameManager>().gameOver));
-        Assert.Equal("Unlock A New Vehicle For 250 Coins.", Text("Info Text"));
+        Assert.Equal("Unlock A New Vehicle For 500 Coins.", Text("Info Text"));
+        foreach (string button in new[] { "Shop", "Next", "Next", "Buy", "ShopBack", "Revive" }) Click(button);
+        Wait(1);
+        Assert.True(WaitFor(() => Get<gameManager>().gameOver));
+        Assert.Equal("Unlock A New Vehicle For 100 Coins.", Text("Info Text"));
         Click("BestBuy");
-        Assert.Equal("selected", PlayerPrefs.GetString("Bus"));
-        Assert.Equal(50, PlayerPrefs.GetInt("cash"));
+        Assert.Equal("selected", PlayerPrefs.GetString("Jeep"));
+        Assert.Equal(250, PlayerPrefs.GetInt("cash"));
+        Click("Revive");
+        Wait(1);
+        Assert.True(WaitFor(() => Get<gameManager>().gameOver));
+        Assert.StartsWith("Need ", Text("Info Text"));
+        Assert.False(Find("BestBuy").GetComponent<Button>().interactable);
     }
 
     [Fact]
@@ -310,7 +321,6 @@ public class JobTests
         using var owned = new Game(prefs: () =>
         {
             foreach (string car in new[] { "Jeep", "Bus", "Truck" }) PlayerPrefs.SetString(car, "purchased");
-            PlayerPrefs.SetInt("RewardedCarIndex", 3);
         });
         Click("DailyReward");
         Assert.False(Find("DailyRewardPanel"));
@@ -421,6 +431,8 @@ public class JobTests
     {
         using var game = new Game();
         foreach (string button in new[] { "Feedback", "RateUs", "Privacy", "Promotion" }) Click(button);
+        Find("Terms").SetActive(false);
+        Host.Live().First(g => g.name == "Terms").SetActive(true);
         Player.Run("link Terms terms");
         Assert.Equal(5, Host.OpenedUrls.Count);
         Assert.StartsWith("mailto:solroro@gmail.com?subject=com.something.something,v1.0", Host.OpenedUrls[0]);

@@ -34,6 +34,7 @@ namespace UnityEngine
         class Routine
         {
             public MonoBehaviour owner;
+            public string name;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public int frame;
             public float until;
@@ -219,12 +220,18 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            var r = new Routine { owner = owner };
+            var r = new Routine { owner = owner, name = name };
             r.stack.Push(routine);
             if (MoveOn(r)) routines.Add(r);
             return new Coroutine();
+        }
+
+        /// <summary>A stopped routine runs no further; it is dropped when next due.</summary>
+        internal static void StopCoroutine(MonoBehaviour owner, string name)
+        {
+            foreach (Routine r in routines.Where(r => r.owner == owner && r.name == name)) r.stack.Clear();
         }
 
         static void Resume(bool endOfFrame)
@@ -271,6 +278,7 @@ namespace UnityEngine
             {
                 foreach (Transform child in g.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (Behaviour b in g.components.OfType<Behaviour>().Where(b => b.onEnabled)) { b.onEnabled = false; Send(b, "OnDisable"); }
+                foreach (Behaviour b in g.components.OfType<Behaviour>().Where(b => b.awoken)) Send(b, "OnDestroy");
                 foreach (Component c in g.components) c.destroyed = true;
                 objects.Remove(g);
                 if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
@@ -278,6 +286,7 @@ namespace UnityEngine
             else if (o is Component c)
             {
                 if (c is Behaviour b && b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
+                if (c is Behaviour a && a.awoken) Send(a, "OnDestroy");
                 c.gameObject.components.Remove(c);
             }
             o.destroyed = true;

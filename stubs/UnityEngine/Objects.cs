@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -118,6 +119,9 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(string methodName) =>
+            Host.StartCoroutine(this, (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null), methodName);
+        public void StopCoroutine(string methodName) => Host.StopCoroutine(this, methodName);
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
         public static void print(object message) => Debug.Log(message);
     }
@@ -133,7 +137,7 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public void SetParent(Transform p) => SetParent(p, true);
 
-        internal void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position, euler = eulerAngles;
             if (parentTransform != null) parentTransform.children.Remove(this);
