@@ -306,7 +306,7 @@ public static class Scenes
         Btn("Previous", canvas, garage.previousVehicle);
         Btn("DailyReward", canvas, () => ui.fadeDailyReward(true));
         Btn("DailyRewardBack", canvas, () => ui.fadeDailyReward(false));
-        Btn("Claim", canvas, garage.CliamVehicleReward);
+        Btn("Claim", ui.DailyRewardAnim.transform, garage.CliamVehicleReward);
         Btn("Revive", canvas, ui.Revive);
         Btn("ShowPanelOk", canvas, ui.HideShowPanel);
         Btn("Screenshot", canvas, ui.takeScreenshot);
