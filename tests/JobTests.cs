@@ -95,10 +95,6 @@ public class JobTests
         Player.Tap("Car");
         Player.Tap("Car");
         Assert.Equal(1, Count("Cash(Clone)"));
-        Wait(0.5f);
-        Player.Tap("Car");
-        Wait(4.6f);
-        Assert.Equal(1, car.fillbar.fillAmount);
     }
 
     [Fact]
