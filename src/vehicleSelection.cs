@@ -324,7 +324,7 @@ public class vehicleSelection : MonoBehaviour
         for (int i = 0; i < vehicles.Count; i++)
         {
             vehicles[i].purchased = true;
-            PlayerPrefs.SetString(vehicles[i].name, "purchased");
+            PlayerPrefs.SetString(vehicles[i].name, vehicles[i].selected ? "selected" : "purchased");
             PlayerPrefs.Save();
         }
 

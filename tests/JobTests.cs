@@ -347,6 +347,7 @@ public class JobTests
         Assert.False(Banners().ContainsKey(MediationSettings.bannerAdUnitId));
         using var again = new Game(dir: game.Dir);
         Assert.Equal("PURCHASED", Text("UnlockAll Text"));
+        Assert.Equal(0, Get<vehicleSelection>().vehicles.FindIndex(v => v.selected));
         Assert.Equal("PURCHASED", Text("RemoveAds Text"));
         Assert.False(Find("RemoveAds").GetComponent<Button>().interactable);
     }
