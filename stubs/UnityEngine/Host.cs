@@ -286,7 +286,6 @@ namespace UnityEngine
             else if (o is Component c)
             {
                 if (c is Behaviour b && b.onEnabled) { b.onEnabled = false; Send(b, "OnDisable"); }
-                if (c is Behaviour a && a.awoken) Send(a, "OnDestroy");
                 c.gameObject.components.Remove(c);
             }
             o.destroyed = true;
