@@ -13,7 +13,7 @@ public class barrierController : MonoBehaviour
     {
         // The spawner must be assigned here or exist as Train_Spawner.
         if( spawner == null && GameObject.Find("Train_Spawner")){
-            spawner = GameObject.Find("Train_Spawner").gameObject.GetComponent<ObjectSpawn>();
+            spawner = GameObject.Find("Train_Spawner").GetComponent<ObjectSpawn>();
         }
         spawner.OnObjectSpawned += () =>
         {

@@ -18,23 +18,23 @@ public static class InputHelper {
         if (Input.GetMouseButtonDown(0)) {
             lastFakeTouch.phase = TouchPhase.Began;
             lastFakeTouch.deltaPosition = new Vector2(0f, 0f);
-            lastFakeTouch.position = new Vector2((float)Input.mousePosition.x, (float)Input.mousePosition.y);
+            lastFakeTouch.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
             lastFakeTouch.fingerId = 0;
         }
         else if (Input.GetMouseButtonUp(0)) {
             lastFakeTouch.phase = TouchPhase.Ended;
-            Vector2 vector = new Vector2((float)Input.mousePosition.x, (float)Input.mousePosition.y);
+            Vector2 position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
             // Delta is measured from the position stored on the previous call; Began always
             // reports zero.
-            lastFakeTouch.deltaPosition = vector - lastFakeTouch.position;
-            lastFakeTouch.position = vector;
+            lastFakeTouch.deltaPosition = position - lastFakeTouch.position;
+            lastFakeTouch.position = position;
             lastFakeTouch.fingerId = 0;
         }
         else if (Input.GetMouseButton(0)) {
             lastFakeTouch.phase = TouchPhase.Moved;
-            Vector2 vector2 = new Vector2((float)Input.mousePosition.x, (float)Input.mousePosition.y);
-            lastFakeTouch.deltaPosition = vector2 - lastFakeTouch.position;
-            lastFakeTouch.position = vector2;
+            Vector2 position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+            lastFakeTouch.deltaPosition = position - lastFakeTouch.position;
+            lastFakeTouch.position = position;
             lastFakeTouch.fingerId = 0;
         }
         else {

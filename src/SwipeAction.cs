@@ -29,12 +29,6 @@ public struct SwipeAction {
     /// Duration prints with two decimals; rawDirection is shown as Delta.
     /// </summary>
     public override string ToString() {
-        return string.Format("[SwipeAction: {0}, From {1}, To {2}, Delta {3}, Time {4:0.00}s]", new object[] {
-            direction,
-            startPosition,
-            endPosition,
-            rawDirection,
-            duration
-        });
+        return string.Format("[SwipeAction: {0}, From {1}, To {2}, Delta {3}, Time {4:0.00}s]", direction, startPosition, endPosition, rawDirection, duration);
     }
 }

@@ -168,8 +168,7 @@ public class UIController : MonoBehaviour
     /// </summary>
     public string getLink(string link)
     {
-        string front = ".png";
-        imagePath = link.Replace(front, string.Empty);
+        imagePath = link.Replace(".png", string.Empty);
         return link;
     }
 

@@ -27,7 +27,7 @@ public class rotationPoint : MonoBehaviour {
         OnDestroyCar();
         transform.localPosition = new Vector3(-7.6f, 0, -9.2f);
         transform.localEulerAngles = new Vector3(45, 45, 0);
-        this.gameObject.transform.GetChild(0).transform.gameObject.transform.localPosition=new Vector3(0, 0, -570);
+        transform.GetChild(0).localPosition=new Vector3(0, 0, -570);
         // Old barriers are destroyed before a fresh one is placed in slot 0.
         foreach (var bariors in Barrier){
             Destroy(bariors);

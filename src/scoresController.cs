@@ -59,8 +59,7 @@ public class scoresController : MonoBehaviour {
 
     public void IncrementSpeed(){
         // Each call raises the distance rate by 0.01 per second.
-        var s = speed + 0.01f;
-        speed = s;
+        speed += 0.01f;
     }
 
     public void OnGameOver(){
