@@ -47,7 +47,7 @@ public class AdsPlugin : MonoBehaviour
     /// <summary>
     /// Id of the interstitial last shown; the close handler reloads this unit.
     /// </summary>
-    private string _tempid;
+    private string _shownInterstitialId;
 
     AdsPlugin()
     {
@@ -354,7 +354,7 @@ public class AdsPlugin : MonoBehaviour
                     if (temp_interPlugin.IsLoaded())
                     {
                         // Remembered so that HandleInterstitialClosed reloads this same unit.
-                        _tempid = adUnitId;
+                        _shownInterstitialId = adUnitId;
                         temp_interPlugin.Show();
                     }
                     else
@@ -374,17 +374,17 @@ public class AdsPlugin : MonoBehaviour
     /// <summary>
     /// Polls every 0.1 s until loading ends. If the load failed, nothing is shown.
     /// </summary>
-    IEnumerator waitAdToLoad(InterstitialAd temp,string Id)
+    IEnumerator waitAdToLoad(InterstitialAd interstitial,string adUnitId)
     {
-        while (temp.IsLoading())
+        while (interstitial.IsLoading())
         {
             yield return new WaitForSeconds(0.1f);
         }
 
-        if (temp.IsLoaded())
+        if (interstitial.IsLoaded())
         {
-            _tempid = Id;
-            temp.Show();
+            _shownInterstitialId = adUnitId;
+            interstitial.Show();
         }
         yield return new WaitForSeconds(0.0f);
     }
@@ -539,7 +539,7 @@ public class AdsPlugin : MonoBehaviour
     /// </summary>
     public void HandleInterstitialClosed(object sender, EventArgs args)
     {
-        requestInterstitialAd(_tempid);
+        requestInterstitialAd(_shownInterstitialId);
         MonoBehaviour.print("HandleInterstitialClosed event received");
     }
 
@@ -611,19 +611,19 @@ public class AdsPlugin : MonoBehaviour
     /// Alternates between two interstitial units, flipping on each call. Example: calls 1, 2, 3
     /// show selection, game-end, selection.
     /// </summary>
-    int temp = 1;
+    int nextInterstitial = 1;
     public void ShowInterstatialAdUpdate()
     {
-        if (temp == 1)
+        if (nextInterstitial == 1)
         {
-            temp = 2;
+            nextInterstitial = 2;
             // While this ad is on screen, the other unit is loaded for the next call.
             showInterstitialAd(MediationSettings.interOnSelectionAdUnitId);
             requestInterstitialAd(MediationSettings.interOnGpEndAdUnitId);
         }
-        else if (temp == 2)
+        else if (nextInterstitial == 2)
         {
-            temp = 1;
+            nextInterstitial = 1;
             showInterstitialAd(MediationSettings.interOnGpEndAdUnitId);
             requestInterstitialAd(MediationSettings.interOnSelectionAdUnitId);
         }

@@ -154,7 +154,7 @@ public class CarMovement : MonoBehaviour
 					fillbar.fillAmount = 1f;
 					timerText.text = "...";
 					linearSpeed = initLinearSpeed;
-					stop = (halt = false);
+					stop = halt = false;
 				}
 			}
 		}
@@ -213,7 +213,7 @@ public class CarMovement : MonoBehaviour
 			Timer = maxTimer;
 			fillbar.fillAmount = 1f;
 			timerText.text = "...";
-			halt = (stop = false);
+			halt = stop = false;
 			linearSpeed = initLinearSpeed;
 			rb.AddForce(transform.forward * 50, ForceMode.VelocityChange);
 			if (particleSystem)
@@ -241,7 +241,7 @@ public class CarMovement : MonoBehaviour
 				// the return below. It stays stopped until tapped.
 				if (!tutorialModule.instance.tutorialCompleted && tutorialModule.IsStop==true)
 				{
-					halt = (stop = true);
+					halt = stop = true;
 					rb.velocity = Vector3.zero;
 					timerText.text = "!!";
                     try
@@ -264,7 +264,7 @@ public class CarMovement : MonoBehaviour
 				return;
 			}
 				// A normal stop zeroes thrust and velocity and schedules the restart countdown.
-				halt = (stop = true);
+				halt = stop = true;
 
 				linearSpeed = 0;
 
@@ -321,7 +321,7 @@ public class CarMovement : MonoBehaviour
             Timer = maxTimer;
             fillbar.fillAmount = 1f;
             timerText.text = "...";
-            halt = (stop = false);
+            halt = stop = false;
             linearSpeed = initLinearSpeed;
             rb.AddForce(transform.forward * 100, ForceMode.VelocityChange);
             if (particleSystem)
@@ -348,7 +348,7 @@ public class CarMovement : MonoBehaviour
 		if (val)
 		{
 			StopCoroutine("initiateDelayTimer");
-			halt = (stop = false);
+			halt = stop = false;
 			timerText.text = "...";
 			linearSpeed = initLinearSpeed;
 			rb.AddForce(transform.forward * 50, ForceMode.VelocityChange);
@@ -361,7 +361,7 @@ public class CarMovement : MonoBehaviour
 		else
 		{
 			// Unlike a tap, this stop schedules no countdown. The car stays halted until released.
-			halt = (stop = true);
+			halt = stop = true;
 
 			linearSpeed = 0;
 			timerText.text = "!!";
@@ -422,11 +422,11 @@ public class CarMovement : MonoBehaviour
             if (this.gameObject != null)
 			{
 
-				// only makes the tutorial destroy signal fire at most once per car.
-				if (!tutorialModule.instance.tutorialCompleted && !only)
+				// destroyReported makes the tutorial destroy signal fire at most once per car.
+				if (!tutorialModule.instance.tutorialCompleted && !destroyReported)
 				{
 					OnDestroyCar();
-					only = true;
+					destroyReported = true;
 				}
 			}
 			// Destroy takes effect at the end of the frame, so the sound cleanup below still runs.
@@ -451,7 +451,7 @@ public class CarMovement : MonoBehaviour
 		}
 	}
 
-	bool only;
+	bool destroyReported;
 	IEnumerator gameOver()
 	{
 		// Realtime wait, so the game ends 2 s later even if timeScale changes.

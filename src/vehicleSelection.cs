@@ -253,23 +253,23 @@ public class vehicleSelection : MonoBehaviour
         {
             PlayerPrefs.SetInt("RewardedCarIndex", 0);
         }
-        int randomVehicleIndex = PlayerPrefs.GetInt("RewardedCarIndex");
+        int rewardedIndex = PlayerPrefs.GetInt("RewardedCarIndex");
 
         for (int i = 0; i < vehicles.Count; i++)
         {
             if (!vehicles[i].purchased)
             {
-                randomVehicleIndex = i;
+                rewardedIndex = i;
                 break;
             }
-            if ((i >= vehicles.Count - 1))
+            if (i >= vehicles.Count - 1)
             {
                 return false;
             }
         }
            
-        vehicles[randomVehicleIndex].vehicleObject.gameObject.SetActive(true);
-        PlayerPrefs.SetInt("RewardedCarIndex", randomVehicleIndex);
+        vehicles[rewardedIndex].vehicleObject.gameObject.SetActive(true);
+        PlayerPrefs.SetInt("RewardedCarIndex", rewardedIndex);
         return true;
     }
     /// <summary>
