@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Game;
 
-/// <summary>One test a job of shared/JOBS.md, started as its table says.</summary>
+/// <summary>One test for each thing a player does, started as the player starts it.</summary>
 public class JobTests
 {
     static Dictionary<string, BannerView> Banners() =>

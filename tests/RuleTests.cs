@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The rules, branches and error paths the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that play rests on.</summary>
 public class RuleTests
 {
     [Fact]
